@@ -11,6 +11,8 @@ namespace ValreBex
     using beonLib;
     using MetaClient;
     using Common;
+    using WidgetRSS;
+    using UtilStart = WidgetGenerico.Util;
 
     public class Lanzador : beonWidget
     {

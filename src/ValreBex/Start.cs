@@ -534,7 +534,7 @@ namespace ValreBex
 		{
 			string elExe;
 			string s = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-			string[] nombres = s.Split ('\\');
+			string[] nombres = s.Split (System.IO.Path.DirectorySeparatorChar);
 			elExe = nombres[nombres.Length-1];
 			return elExe;
 		}

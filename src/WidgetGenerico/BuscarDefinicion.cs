@@ -123,7 +123,7 @@ namespace WidgetGenerico
 			{
 				page += "<CENTER><BR><BR><TABLE WIDTH=\"90%\" BORDER=\"0\"><TR><TD>";
 
-				if (Start.idioma == "en")
+				if (Start.idioma == "es")
 				{
 					page += "Se ha producido un error de conexión.<BR>";
 					page += "No ha sido posible conectar a la Wikipedia, esto puede deberse a";

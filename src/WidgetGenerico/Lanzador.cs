@@ -484,8 +484,8 @@ namespace WidgetGenerico
 			try
 			{
 				string CurrentAssemblyPath = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-				// Keeps the directory including its trailing backslash.
-				CurrentAssemblyPath = CurrentAssemblyPath.Substring(0, CurrentAssemblyPath.LastIndexOf("\\") + 1);
+				// Keeps the directory including its trailing separator.
+				CurrentAssemblyPath = CurrentAssemblyPath.Substring(0, CurrentAssemblyPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				Assembly ExecutingAssembly = Assembly.LoadFile(CurrentAssemblyPath + "Complementos.dll");
 				Stream s = ExecutingAssembly.GetManifestResourceStream("Complementos.estilos.estilo.css");
 				StreamReader reader = new StreamReader(s);

@@ -585,15 +585,14 @@ namespace WidgetGenerico
 		}
 
 		/// <summary>
-		/// Returns the last '\'-separated part of the assembly path. "C:\W\Reloj.exe" gives
-		/// "Reloj.exe".
+		/// Returns the last part of the assembly path. "/W/Reloj.exe" gives "Reloj.exe".
 		/// </summary>
 		private static String miNombreExe()
 		{
 			String nombreExe;
 			string l = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
 			string v = l;
-			String[] arrayDelimitadores = { "\\" };
+			String[] arrayDelimitadores = { System.IO.Path.DirectorySeparatorChar.ToString() };
 			String[] stringSeparators = arrayDelimitadores;
 			String[] resultPaths = v.Split(stringSeparators[0].ToCharArray());
 			nombreExe = resultPaths[Convert.ToInt16(resultPaths.GetUpperBound(0))];

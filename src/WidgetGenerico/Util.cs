@@ -49,7 +49,7 @@ namespace WidgetGenerico
 		public Bitmap ImagenDeRecursos(String nombreRecurso)
 		{
 			String directorio = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-			directorio = directorio.Substring(0, directorio.LastIndexOf(@"\") + 1);
+			directorio = directorio.Substring(0, directorio.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
 			System.Reflection.Assembly miAssembly;
             miAssembly = System.Reflection.Assembly.LoadFile(directorio + @"Complementos.dll");
 			System.IO.Stream fs = miAssembly.GetManifestResourceStream(nombreRecurso);

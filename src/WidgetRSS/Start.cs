@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-using quaverexLib;
+using beonLib;
 using Common;
 
 namespace WidgetRSS
@@ -115,7 +115,7 @@ namespace WidgetRSS
 				}                               
 			}
 
-			idioma = RegWidget.QuaverexGetSubKey("Lang");
+			idioma = RegWidget.BeonGetSubKey("Lang");
 			if (idioma == "")
 				idioma = "es";
 			
@@ -139,8 +139,8 @@ namespace WidgetRSS
 
 			// Realiza un seguimiento de los movimientos del widget para grabar su posición
 			this.objLocation = new WidLocation(startLanzador);	             
-			startLanzador.quaverexWidget_BeforeClose +=new quaverexLib.Delegates.WidgetBeforeCloseHandler(startLanzador_quaverexWidget_BeforeClose);
-			startLanzador.quaverexWidget_AfterMoveLocation +=new  quaverexLib.Delegates.WidgetAfterMoveLocation(startLanzador_quaverexWidget_AfterMoveLocation);
+			startLanzador.beonWidget_BeforeClose +=new beonLib.Delegates.WidgetBeforeCloseHandler(startLanzador_quaverexWidget_BeforeClose);
+			startLanzador.beonWidget_AfterMoveLocation +=new  beonLib.Delegates.WidgetAfterMoveLocation(startLanzador_quaverexWidget_AfterMoveLocation);
 			
 			startLanzador.StartPosition = FormStartPosition.Manual;
 			startLanzador.Location = loc;
@@ -152,7 +152,7 @@ namespace WidgetRSS
 				MensajeNuevaInstancia();
 			
 			startLanzador.Show();
-			startLanzador.quaverexWidget_HideFromTaskList();		
+			startLanzador.beonWidget_HideFromTaskList();		
 		}
 		#endregion
 		
@@ -332,8 +332,8 @@ namespace WidgetRSS
 						string[] Exe3 = expr[1].Split('*');
 						if (Exe3[0] == nombreExe && Exe3[1] == instancia.ToString())
 						{
-							startLanzador.quaverexWidget_TopMost(true);
-							startLanzador.quaverexWidget_TopMost(false);
+							startLanzador.beonWidget_TopMost(true);
+							startLanzador.beonWidget_TopMost(false);
 						}
 						break;
 
@@ -361,7 +361,7 @@ namespace WidgetRSS
 		{
 			string nombreWidget ; 
 			string path = Assembly.GetExecutingAssembly().Location.ToString();
-            string[] tmpExe = path.Split('\\');
+            string[] tmpExe = path.Split(System.IO.Path.DirectorySeparatorChar);
 			nombreWidget = tmpExe[tmpExe.Length - 1];
 			return nombreWidget;
 		}
@@ -373,7 +373,7 @@ namespace WidgetRSS
 
 			Point puntoInicio = new Point(x, y);
 			RegWidget regWidget = new RegWidget();
-			if (RegWidget.QuaverexExiste())
+			if (RegWidget.BeonExiste())
 			{
 				string nombreWidget = miNombreExe();
 				// Comprobamos que el Widget está dado de alta
@@ -437,7 +437,7 @@ namespace WidgetRSS
 				if (habilitado == true)
 				{
 					// Graba la posición del Widget
-					Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("QuaverexWidgets-3.0", true);
+					Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("BeonWidgets-3.0", true);
 					if (quaverexSubKey != null)
 					{
 						Microsoft.Win32.RegistryKey apliSubKey = quaverexSubKey.OpenSubKey(nombreExe, true);
@@ -465,7 +465,7 @@ namespace WidgetRSS
 			public static void SaveLocation(int posX, int posY)
 			{
 				Microsoft.Win32.RegistryKey miKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true);
-				Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("QuaverexWidgets-3.0", true);
+				Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("BeonWidgets-3.0", true);
 				if (quaverexSubKey != null)
 				{
 					Microsoft.Win32.RegistryKey apliSubKey = quaverexSubKey.OpenSubKey(Start.nombreExe, true);
@@ -488,7 +488,7 @@ namespace WidgetRSS
 			public bool QuaverexExiste()
 			{
 				Microsoft.Win32.RegistryKey subkey = null;
-				subkey = miKey.OpenSubKey("QuaverexWidgets-3.0");
+				subkey = miKey.OpenSubKey("BeonWidgets-3.0");
 				return (subkey == null) ? false : true;
 			}
 			#endregion
@@ -509,7 +509,7 @@ namespace WidgetRSS
 			public bool AplicacionExiste(string nombreExe)
 			{
 				Microsoft.Win32.RegistryKey subkey = null;
-				Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("QuaverexWidgets-3.0");
+				Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("BeonWidgets-3.0");
 				subkey = quaverexSubKey.OpenSubKey(nombreExe);
 				return (subkey == null) ? false : true;
 			}

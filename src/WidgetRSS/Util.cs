@@ -37,7 +37,7 @@ namespace WidgetRSS
 		{
 			// Asigna y carga la DLL
 			String nombreExe = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-			nombreExe = nombreExe.Substring(0, nombreExe.LastIndexOf("\\") + 1);     
+			nombreExe = nombreExe.Substring(0, nombreExe.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);     
 			Assembly assemblyToLoad = Assembly.LoadFile (nombreExe + "\\Complementos.dll") ;
         
 			System.IO.Stream ioStream = assemblyToLoad.GetManifestResourceStream (nombreRecurso);

@@ -13,6 +13,7 @@ using System.Threading;
 using System.Windows.Forms;
 using beonLib;
 using Rss;
+using ValreBex;
 
 #endregion
 
@@ -334,7 +335,7 @@ namespace WidgetRSS
 
             //cargar configuracion
             string ruta = Assembly.GetExecutingAssembly().Location.ToString();
-            ruta = ruta.Substring(0, ruta.LastIndexOf("\\") + 1);
+            ruta = ruta.Substring(0, ruta.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
             //asignar variables
             Assembly dll = Assembly.LoadFile(ruta + "\\Complementos.dll");
