@@ -617,7 +617,7 @@ namespace ValreBex
                             && ((uriTraduccion.Scheme == Uri.UriSchemeHttp) || (uriTraduccion.Scheme == Uri.UriSchemeHttps)))
                         {
                             // abre las traducciones en una ventana externa
-                            System.Diagnostics.Process.Start(uriTraduccion.AbsoluteUri);
+                            System.Diagnostics.Process.Start("xdg-open", uriTraduccion.AbsoluteUri);
                         }
                         else
                         {
@@ -848,7 +848,7 @@ namespace ValreBex
                 {
                     if (((Cursor.Position.Y - base.Top) > this.LogoY1) && ((Cursor.Position.Y - base.Top) < this.LogoY2))
                     {
-                        Process.Start(Global.logoURL);
+                        Process.Start("xdg-open", Global.logoURL);
                         return;
                     }
                 }

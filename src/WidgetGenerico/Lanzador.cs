@@ -185,7 +185,7 @@ namespace WidgetGenerico
 				// Visitar la Wiki
 				case "botLogo":
 				{
-					System.Diagnostics.Process.Start(Global.logoURL);
+					System.Diagnostics.Process.Start("xdg-open", Global.logoURL);
 					break;
 				}
 			}
@@ -625,7 +625,7 @@ namespace WidgetGenerico
 						// Only http and https links go to the external browser. Other schemes are
 						// dropped.
 						if (e.Url.Scheme == Uri.UriSchemeHttp || e.Url.Scheme == Uri.UriSchemeHttps)
-							System.Diagnostics.Process.Start(e.Url.AbsoluteUri);
+							System.Diagnostics.Process.Start("xdg-open", e.Url.AbsoluteUri);
 					}
 					catch{}
 				}

@@ -88,7 +88,7 @@ namespace WidgetRSS
         {
             if (Url != null && Url.StartsWith("http"))
             {
-                Process.Start(Url);
+                Process.Start("xdg-open", Url);
             }
         }
 
@@ -96,7 +96,7 @@ namespace WidgetRSS
         {
             if (Url != null && Url.StartsWith("http"))
             {
-                Process.Start(Url);
+                Process.Start("xdg-open", Url);
             }
         }
 
@@ -827,7 +827,7 @@ namespace WidgetRSS
                     //logito
                     if (Cursor.Position.X - Left > LogitoX1 && Cursor.Position.X - Left < LogitoX2 && Cursor.Position.Y - Top > LogitoY1 && Cursor.Position.Y - Top < LogitoY2)
                     {
-                        Process.Start(Global.logoURL);
+                        Process.Start("xdg-open", Global.logoURL);
                         return;
                     }
                 } //En caso de que sea extendida
@@ -836,7 +836,7 @@ namespace WidgetRSS
                     //logito
                     if (Cursor.Position.X - Left > LogitoExtX1 && Cursor.Position.X - Left < LogitoExtX2 && Cursor.Position.Y - Top > LogitoExtY1 && Cursor.Position.Y - Top < LogitoExtY2)
                     {
-                        Process.Start(Global.logoURL);
+                        Process.Start("xdg-open", Global.logoURL);
                         return;
                     }
                 }

@@ -39,6 +39,8 @@ namespace beonLib
 
 		public beonWidget()
 		{
+			// El widget es un mapa de bits al píxel: sus controles no se escalan con la fuente.
+			AutoScale = false;
 			FormBorderStyle = FormBorderStyle.None;
 			ShowInTaskbar = false;
 			BackgroundImageLayout = ImageLayout.None;
