@@ -26,6 +26,12 @@ namespace Widgets.Tests
 		public static readonly string Abiertas;
 		static int puertoServidor;
 
+		/// <summary>Lo llaman las clases de pruebas al construirse, antes de que se compile una prueba
+		/// que nombra tipos de los programas.</summary>
+		public static void Preparar()
+		{
+		}
+
 		static Entorno()
 		{
 			Raiz = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Entorno).Assembly.Location), "..", ".."));
