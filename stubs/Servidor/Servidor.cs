@@ -47,6 +47,8 @@ namespace Servidor
 				{
 					NetworkStream red = cliente.GetStream();
 					string[] peticion = LeerLinea(red).Split(' ');
+					if (peticion.Length < 2)
+						return;
 					Dictionary<string, string> cabeceras = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 					string linea;
 					while ((linea = LeerLinea(red)) != "")
