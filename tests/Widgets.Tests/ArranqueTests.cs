@@ -74,10 +74,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void OcultarMarcaOcultaYCierra()
 		{
-			using (Programa p = new Programa("WidgetRSS"))
+			using (Programa p = Programa.Arrancado("WidgetRSS"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				p.Canal.Enviar("OCULTAR|WidgetRSS.exe*1");
 				Assert.Equal("MECIERRO|WidgetRSS.exe*1", p.Canal.Esperar("MECIERRO"));
 				Assert.True(p.Termina());
@@ -88,10 +86,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void DetenerDeOtraInstanciaNoLaCierra()
 		{
-			using (Programa p = new Programa("ValreBex"))
+			using (Programa p = Programa.Arrancado("ValreBex"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				p.Canal.Enviar("DETENER|ValreBex.exe*2");
 				Assert.False(p.Termina(2000));
 				p.Canal.Enviar("DETENER|ValreBex.exe*1");
@@ -104,10 +100,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void BeonCerrarCierraYPrimerPlanoNo()
 		{
-			using (Programa p = new Programa("WidgetGenerico"))
+			using (Programa p = Programa.Arrancado("WidgetGenerico"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				p.Canal.Enviar("PRIMERPLANO|WidgetGenerico.exe*1");
 				Assert.False(p.Termina(2000));
 				p.Canal.Enviar("BEONCERRAR|WidgetGenerico.exe");
@@ -119,10 +113,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void ElAreaDeCierreOcultaYCierra()
 		{
-			using (Programa p = new Programa("WidgetGenerico"))
+			using (Programa p = Programa.Arrancado("WidgetGenerico"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				Point w = p.Ventana("wikiebox", 1);
 				Programa.Xdotool("mousemove " + (w.X + 360) + " " + (w.Y + 25) + " click 1");
 				Assert.Equal("MECIERRO|WidgetGenerico.exe*1", p.Canal.Esperar("MECIERRO"));
@@ -134,10 +126,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void AlSoltarElArrastreSeGuardaLaPosicion()
 		{
-			using (Programa p = new Programa("ValreBex"))
+			using (Programa p = Programa.Arrancado("ValreBex"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				Point w = p.Ventana("Traductor", 1);
 				Programa.Xdotool("mousemove " + (w.X + 100) + " " + (w.Y + 10) + " mousedown 1 sleep 0.3 mousemove " +
 					(w.X + 130) + " " + (w.Y + 30) + " sleep 0.3 mousemove " + (w.X + 160) + " " + (w.Y + 50) + " sleep 0.3 mouseup 1");
@@ -164,10 +154,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void CreditosYCierreDesdeLaPestanaDeWidgetRSS()
 		{
-			using (Programa p = new Programa("WidgetRSS"))
+			using (Programa p = Programa.Arrancado("WidgetRSS"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				Point w = p.Ventana("Perita", 1);
 				Programa.Xdotool("mousemove " + (w.X + 100) + " " + (w.Y + 40) + " sleep 0.5 mousemove " + (w.X + 278) + " " + (w.Y + 88) + " sleep 0.5 click 1");
 				Assert.Equal("VERCREDITOS|WidgetRSS.exe*1|Noticias RSS*1.0*Titulares del feed de noticias.example en tu escritorio.",
@@ -181,10 +169,8 @@ namespace Widgets.Tests
 		[Fact]
 		public void CreditosDeValreBexDesdeSuPestana()
 		{
-			using (Programa p = new Programa("ValreBex"))
+			using (Programa p = Programa.Arrancado("ValreBex"))
 			{
-				p.Iniciar("BPANEL=1");
-				p.Canal.Esperar("ADDINSTANCIA");
 				Point w = p.Ventana("Traductor", 1);
 				Programa.Xdotool("mousemove " + (w.X + 100) + " " + (w.Y + 10) + " sleep 0.5 mousemove " + (w.X + 320) + " " + (w.Y + 55) + " sleep 0.5 click 1");
 				Assert.Equal("VERCREDITOS|ValreBex.exe*1|Valrebex*3.0* Traduce textos y sitios web directamente en tu escritorio.",

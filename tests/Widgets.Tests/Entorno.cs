@@ -209,6 +209,16 @@ namespace Widgets.Tests
 			Exe = nombre + ".exe";
 		}
 
+		/// <summary>Arrancado desde el panel (BPANEL=1) como instancia nueva, la 1.</summary>
+		public static Programa Arrancado(string nombre)
+		{
+			Programa p = new Programa(nombre);
+			p.Iniciar("BPANEL=1");
+			if (p.Canal.Esperar("ADDINSTANCIA") != "ADDINSTANCIA|" + p.Exe + "*1")
+				throw new InvalidOperationException(nombre + " no arrancó");
+			return p;
+		}
+
 		public void Iniciar(string argumento)
 		{
 			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Entorno.Raiz, "bin", Nombre, Exe) + "\" " + argumento);
