@@ -18,12 +18,10 @@ namespace Common
 
 	public class DataReceivedEventArgs : EventArgs
 	{
-		public readonly string ChannelName;
 		public readonly object Data;
 
-		public DataReceivedEventArgs(string channelName, object data)
+		public DataReceivedEventArgs(object data)
 		{
-			ChannelName = channelName;
 			Data = data;
 		}
 	}
@@ -58,9 +56,9 @@ namespace Common
 			ventana = Control.FromHandle(handle);
 		}
 
-		internal void Recibido(string canal, object dato)
+		internal void Recibido(object dato)
 		{
-			DataReceivedEventArgs e = new DataReceivedEventArgs(canal, dato);
+			DataReceivedEventArgs e = new DataReceivedEventArgs(dato);
 			if (ventana != null && !ventana.IsDisposed)
 				ventana.BeginInvoke(new MethodInvoker(delegate { Avisar(e); }));
 			else
@@ -172,7 +170,7 @@ namespace Common
 						byte[] largo = Leer(red, 4);
 						byte[] mensaje = Leer(red, BitConverter.ToInt32(largo, 0));
 						red.WriteByte(1);
-						owner.Recibido(nombre, new BinaryFormatter().Deserialize(new MemoryStream(mensaje)));
+						owner.Recibido(new BinaryFormatter().Deserialize(new MemoryStream(mensaje)));
 					}
 				}
 				catch (Exception)

@@ -14,7 +14,6 @@ namespace Rss
 
 	public class RssChannel
 	{
-		public string Title = "";
 		public readonly List<RssItem> Items = new List<RssItem>();
 	}
 
@@ -34,7 +33,6 @@ namespace Rss
 			foreach (XmlNode nodoCanal in documento.SelectNodes("/rss/channel"))
 			{
 				RssChannel canal = new RssChannel();
-				canal.Title = Texto(nodoCanal, "title");
 				foreach (XmlNode nodoItem in nodoCanal.SelectNodes("item"))
 				{
 					RssItem item = new RssItem();
