@@ -2,7 +2,8 @@
 // on this machine. Each member of a channel listens on a loopback port and is registered as a file
 // named by that port in <folder>/<channel>; the folder is COPYDATA_DIR, or CopyData in the temp
 // folder. Send delivers to every other member before it returns; members that have gone away are
-// skipped. DataReceived is raised on the thread of the window whose handle was assigned.
+// skipped. DataReceived is raised on the thread of the window whose handle was assigned; the handle
+// itself is not subclassed (under Mono that would break Control.FromHandle of the window).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,7 +53,6 @@ namespace Common
 
 		public new void AssignHandle(IntPtr handle)
 		{
-			base.AssignHandle(handle);
 			ventana = Control.FromHandle(handle);
 		}
 
