@@ -39,12 +39,18 @@ namespace beonLib
 
 		public beonWidget()
 		{
-			// El widget es un mapa de bits al píxel: sus controles no se escalan con la fuente.
 			AutoScale = false;
 			FormBorderStyle = FormBorderStyle.None;
 			ShowInTaskbar = false;
 			BackgroundImageLayout = ImageLayout.None;
 			DoubleBuffered = true;
+		}
+
+		// El widget es un mapa de bits al píxel: sus controles no se escalan con la fuente, ni con
+		// AutoScale (arriba) ni con AutoScaleMode.
+		protected override bool ScaleChildren
+		{
+			get { return false; }
 		}
 
 		protected override void OnLoad(EventArgs e)

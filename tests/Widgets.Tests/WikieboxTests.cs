@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Net;
 using System.Windows.Forms;
 using WidgetGenerico;
@@ -76,6 +77,8 @@ namespace Widgets.Tests
 		{
 			using (Form widget = Widget())
 			{
+				// Ningún control tapa el botón: quedan donde los puso el diseñador.
+				Assert.Null(widget.GetChildAtPoint(new Point(347, 43)));
 				int controles = widget.Controls.Count;
 				Entorno.Pulsar(widget, 347, 43);
 				Assert.False(Entorno.Campo<bool>(widget, "buscando"));
