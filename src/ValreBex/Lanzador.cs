@@ -712,7 +712,7 @@ namespace ValreBex
         private void contextMenu_Popup(object sender, EventArgs e)
         {
             IDataObject data = Clipboard.GetDataObject();
-            if (data.GetData(DataFormats.Text) == null)
+            if (data?.GetData(DataFormats.Text) == null)
             {
                 this.contextMenu.MenuItems[1].Enabled = false;
             }

@@ -83,11 +83,17 @@ namespace Widgets.Tests
 				origen.Text = "hola mundo";
 				destino.Text = "adiós";
 
+				// Con el portapapeles vacío el menú se abre, sin Pegar.
+				Clipboard.Clear();
 				Entorno.Llamar(origen, "OnEnter", System.EventArgs.Empty);
+				Entorno.Llamar(menu, "OnPopup", System.EventArgs.Empty);
+				Assert.False(menu.MenuItems[1].Enabled);
 				menu.MenuItems[2].PerformClick();
 				Assert.Equal("hola mundo", origen.SelectedText);
 				menu.MenuItems[0].PerformClick();
 				Assert.Equal("hola mundo", Clipboard.GetText());
+				Entorno.Llamar(menu, "OnPopup", System.EventArgs.Empty);
+				Assert.True(menu.MenuItems[1].Enabled);
 
 				Entorno.Llamar(destino, "OnEnter", System.EventArgs.Empty);
 				menu.MenuItems[2].PerformClick();
