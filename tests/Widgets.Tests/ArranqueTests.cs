@@ -20,8 +20,9 @@ namespace Widgets.Tests
 			{
 				p.Iniciar("BPANEL=7");
 				Assert.Equal("ADDINSTANCIA|" + p.Exe + "*1", p.Canal.Esperar("ADDINSTANCIA"));
-				Assert.Equal("N", p.Valor(1, "Oculta"));
-				Assert.True(int.Parse(p.Valor(1, "X")) > 0 && int.Parse(p.Valor(1, "y")) > 0);
+				// El programa guarda el registro aparte: se espera a lo que se comprueba.
+				Assert.True(Entorno.Esperar(() => p.Valor(1, "Oculta") == "N" &&
+					int.TryParse(p.Valor(1, "X"), out int x) && x > 0 && int.TryParse(p.Valor(1, "y"), out int y) && y > 0));
 
 				p.Canal.Enviar("DETENER|" + p.Exe + "*1");
 				Assert.Equal("MECIERRO|" + p.Exe + "*1", p.Canal.Esperar("MECIERRO"));
@@ -52,9 +53,7 @@ namespace Widgets.Tests
 				p.Escribir(4, "Nombre", p.Exe, "Oculta", "S", "X", "120", "y", "80");
 				p.Iniciar("BLOADER=4");
 				Assert.Equal("INICIADO|WidgetRSS.exe*4", p.Canal.Esperar("INICIADO"));
-				Assert.Equal("120", p.Valor(4, "X"));
-				Assert.Equal("80", p.Valor(4, "y"));
-				Assert.Equal("N", p.Valor(4, "Oculta"));
+				Assert.True(Entorno.Esperar(() => p.Valor(4, "X") == "120" && p.Valor(4, "y") == "80" && p.Valor(4, "Oculta") == "N"));
 			}
 		}
 
@@ -67,7 +66,7 @@ namespace Widgets.Tests
 				p.Escribir(3, "Nombre", p.Exe, "X", "10", "y", "10");
 				p.Iniciar("BPANEL=9");
 				Assert.Equal("ADDINSTANCIA|ValreBex.exe*2", p.Canal.Esperar("ADDINSTANCIA"));
-				Assert.NotNull(p.Valor(2, "X"));
+				Assert.True(Entorno.Esperar(() => p.Valor(2, "X") != null));
 			}
 		}
 
@@ -131,8 +130,7 @@ namespace Widgets.Tests
 				Point w = p.Ventana("Traductor", 1);
 				Programa.Xdotool("mousemove " + (w.X + 100) + " " + (w.Y + 10) + " mousedown 1 sleep 0.3 mousemove " +
 					(w.X + 130) + " " + (w.Y + 30) + " sleep 0.3 mousemove " + (w.X + 160) + " " + (w.Y + 50) + " sleep 0.3 mouseup 1");
-				Assert.True(Entorno.Esperar(() => p.Valor(1, "X") == (w.X + 60).ToString(), 5000));
-				Assert.Equal((w.Y + 40).ToString(), p.Valor(1, "y"));
+				Assert.True(Entorno.Esperar(() => p.Valor(1, "X") == (w.X + 60).ToString() && p.Valor(1, "y") == (w.Y + 40).ToString(), 5000));
 			}
 		}
 
@@ -162,6 +160,7 @@ namespace Widgets.Tests
 					p.Canal.Esperar("VERCREDITOS"));
 				Programa.Xdotool("mousemove " + (w.X + 277) + " " + (w.Y + 41) + " sleep 0.3 click 1");
 				Assert.Equal("MECIERRO|WidgetRSS.exe*1", p.Canal.Esperar("MECIERRO"));
+				Assert.True(p.Termina());
 				Assert.Equal("S", p.Valor(1, "Oculta"));
 			}
 		}

@@ -291,7 +291,9 @@ namespace Widgets.Tests
 			if (!xdotool.WaitForExit(15000))
 				xdotool.Kill();
 			Thread.Sleep(500);
-			return new Point(int.Parse(Valor(instancia, "X")), int.Parse(Valor(instancia, "y")));
+			int x = 0, y = 0;
+			Entorno.Esperar(() => int.TryParse(Valor(instancia, "X"), out x) && int.TryParse(Valor(instancia, "y"), out y));
+			return new Point(x, y);
 		}
 
 		public static void Xdotool(string argumentos)

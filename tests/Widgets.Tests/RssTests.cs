@@ -26,7 +26,8 @@ namespace Widgets.Tests
 			Start.idioma = "es";
 			Lanzador widget = new Lanzador("WidgetRSS.exe", 1, "es");
 			Entorno.Mostrar(widget);
-			Assert.True(Entorno.Esperar(() => ((Lanzador)widget).LastUpdate != ((Lanzador)widget).DateNotInit));
+			// LastUpdate cambia antes de que el hilo del widget llene el panel: se esperan los titulares.
+			Assert.True(Entorno.Esperar(() => Titulares(widget).Count > 0));
 			return widget;
 		}
 
@@ -71,7 +72,7 @@ namespace Widgets.Tests
 				Thread.Sleep(50);
 				Entorno.Mover(widget, 100, 40);
 				Entorno.Pulsar(widget, 278, 65);
-				Assert.True(Entorno.Esperar(() => ((Lanzador)widget).LastUpdate > antes));
+				Assert.True(Entorno.Esperar(() => ((Lanzador)widget).LastUpdate > antes && Titulares(widget).Count > 0));
 				Assert.Equal(10, Titulares(widget).Count);
 			}
 		}
