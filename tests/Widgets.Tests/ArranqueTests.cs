@@ -11,10 +11,10 @@ namespace Widgets.Tests
 	public class ArranqueTests
 	{
 		[Theory]
-		[InlineData("WidgetGenerico")]
-		[InlineData("WidgetRSS")]
-		[InlineData("ValreBex")]
-		public void BPanelRegistraLaInstanciaNuevaYDetenerLaCierra(string nombre)
+		[InlineData("WidgetGenerico", "wikiebox")]
+		[InlineData("WidgetRSS", "Perita")]
+		[InlineData("ValreBex", "Traductor")]
+		public void BPanelRegistraLaInstanciaNuevaYDetenerLaCierra(string nombre, string titulo)
 		{
 			using (Programa p = new Programa(nombre))
 			{
@@ -24,6 +24,8 @@ namespace Widgets.Tests
 				Assert.True(Entorno.Esperar(() => p.Valor(1, "Oculta") == "N" &&
 					int.TryParse(p.Valor(1, "X"), out int x) && x > 0 && int.TryParse(p.Valor(1, "y"), out int y) && y > 0));
 
+				// Las órdenes del panel llegan a un widget ya a la vista, no a uno que arranca.
+				p.Ventana(titulo, 1);
 				p.Canal.Enviar("DETENER|" + p.Exe + "*1");
 				Assert.Equal("MECIERRO|" + p.Exe + "*1", p.Canal.Esperar("MECIERRO"));
 				Assert.True(p.Termina());
@@ -75,6 +77,7 @@ namespace Widgets.Tests
 		{
 			using (Programa p = Programa.Arrancado("WidgetRSS"))
 			{
+				p.Ventana("Perita", 1);
 				p.Canal.Enviar("OCULTAR|WidgetRSS.exe*1");
 				Assert.Equal("MECIERRO|WidgetRSS.exe*1", p.Canal.Esperar("MECIERRO"));
 				Assert.True(p.Termina());
@@ -87,6 +90,7 @@ namespace Widgets.Tests
 		{
 			using (Programa p = Programa.Arrancado("ValreBex"))
 			{
+				p.Ventana("Traductor", 1);
 				p.Canal.Enviar("DETENER|ValreBex.exe*2");
 				Assert.False(p.Termina(2000));
 				p.Canal.Enviar("DETENER|ValreBex.exe*1");
@@ -101,6 +105,7 @@ namespace Widgets.Tests
 		{
 			using (Programa p = Programa.Arrancado("WidgetGenerico"))
 			{
+				p.Ventana("wikiebox", 1);
 				p.Canal.Enviar("PRIMERPLANO|WidgetGenerico.exe*1");
 				Assert.False(p.Termina(2000));
 				p.Canal.Enviar("BEONCERRAR|WidgetGenerico.exe");
