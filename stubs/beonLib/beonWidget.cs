@@ -46,8 +46,8 @@ namespace beonLib
 			DoubleBuffered = true;
 		}
 
-		// El widget es un mapa de bits al píxel: sus controles no se escalan con la fuente, ni con
-		// AutoScale (arriba) ni con AutoScaleMode.
+		// El widget es un mapa de bits al píxel: sus controles no se escalan con la fuente, ni por
+		// AutoScale (en el constructor) ni por AutoScaleMode.
 		protected override bool ScaleChildren
 		{
 			get { return false; }
