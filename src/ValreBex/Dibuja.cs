@@ -90,6 +90,8 @@ namespace ValreBex
 			// The square is always 15x15, placed 5 px right of the cursor fields PosX and PosY.
 			drawGraph.FillRectangle(myBrush, PosX+5, PosY, 15, 15);
 
+			myPen.Dispose();
+			myBrush.Dispose();
 			drawGraph.Dispose();
 			return BitBase;				
 		}
@@ -108,6 +110,8 @@ namespace ValreBex
       // iniY.
       drawGraph.FillRectangle(myBrush, iniX, iniY, finX, finY);
     
+      myPen.Dispose();
+      myBrush.Dispose();
       drawGraph.Dispose();
       return BitBase;				
     }
@@ -128,7 +132,9 @@ namespace ValreBex
 			drawGraph.SmoothingMode = SmoothingMode.HighQuality;
 
 			// The fonts are rebuilt on every call, so changes to Fuente or Tamano made after
-			// construction take effect.
+			// construction take effect. The previous ones are released first.
+			drawSFont.Dispose();
+			drawFont.Dispose();
 			drawSFont   = new Font(this.Fuente, this.Tamano, FontStyle.Bold); 
 			drawFont    = new Font(this.Fuente, this.Tamano, FontStyle.Bold); 
 				
@@ -154,6 +160,8 @@ namespace ValreBex
 					// The shadow sits 1 px right and down and is drawn before the text so the text
 					// covers it. It never wraps, even when Wrap is set.
 					drawGraph.DrawString(Texto, this.drawSFont, shadowBrush, this.PosX+1, this.PosY+1,shadowFormat);
+					shadowBrush.Dispose();
+					shadowFormat.Dispose();
 				}
 
 			SolidBrush		fontBrush  = new SolidBrush(clrColorF);
@@ -172,12 +180,17 @@ namespace ValreBex
         drawGraph.DrawString(Texto, this.drawFont, fontBrush, rect, fontFormat);
       }
 				
+			fontBrush.Dispose();
+			fontFormat.Dispose();
+			drawGraph.Dispose();
 			return BitBase;				
 		}
 
     // Retorna el ancho de la fuente
     public SizeF AnchoFuente(Bitmap bitmap, string texto)
     {
+      drawSFont.Dispose();
+      drawFont.Dispose();
       drawSFont   = new Font(this.Fuente, this.Tamano, FontStyle.Bold); 
 			drawFont    = new Font(this.Fuente, this.Tamano, FontStyle.Bold);
       SizeF size;

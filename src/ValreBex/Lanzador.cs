@@ -411,8 +411,8 @@ namespace ValreBex
                     this.Lienzo.Height = this.fondoExtendido.Height;
                     this.DibujaBase();
                     // Once the window is extended, the logo and gear move to their lower
-                    // positions, 188 and 207 (0xcf). The collapse branch moves them back to 109
-                    // (0x6d) and 126 (0x7e), so these pairs must stay matched.
+                    // positions, 188 and 207 (0xcf). The collapse branch moves them back to 98
+                    // and 126 (0x7e), so these pairs must stay matched.
                     this.LogoY1 = 188;
                     this.LogoY2 = this.LogoY1 + 0x13;
                     this.EngranajeY1 = 0xcf;
@@ -440,7 +440,7 @@ namespace ValreBex
                 this.Extendido = false;
                 this.Lienzo.Height = this.AlturaInicial;
                 base.beonWidget_CambiarFondo(this.fondoRecogido);
-                this.LogoY1 = 0x6d;
+                this.LogoY1 = 98;
                 this.LogoY2 = this.LogoY1 + 0x13;
                 this.EngranajeY1 = 0x7e;
                 this.MostrarPestanas = false; // ocultamos las pestañas
@@ -510,16 +510,16 @@ namespace ValreBex
         }
 
         /// <summary>
-        /// Adds 40 px to the height to make room for the gear while loading. Both the success path
-        /// in TraducirTexto and the collapse at the end of the animation set the height back to its
-        /// fixed value. The text is copied into strVolatile before the worker starts, so the
+        /// Sets the height 40 px above the collapsed or extended one to make room for the gear while
+        /// loading, so repeated requests do not add up. The end of the loading in TraducirTexto and
+        /// TraducirURL sets the height back to its fixed value. The text is copied into strVolatile before the worker starts, so the
         /// URL-or-text choice uses the text as it was at the click. A translation already running
         /// is aborted, so only the latest request continues.
         /// </summary>
         public void Traducir()
         {
             this.Cargando = true;
-            this.Lienzo.Height += 40;
+            this.Lienzo.Height = (this.Extendido ? this.fondoExtendido.Height : this.AlturaInicial) + 40;
             this.cronoCargando.Start();
             this.DibujaBase();
             this.strVolatile = this.txtOrigen.Text;
@@ -542,48 +542,51 @@ namespace ValreBex
             {
                 try
                 {
-                    // The pair is looked up by the visible combo text. The code must then split
-                    // into exactly two parts, or pares[1] throws. That exception is swallowed by
-                    // the catch below.
-                    string[] pares = ListaParIdiomas[this.comboIdiomas.Text].ToString().Split('|');
+                    // The pair is looked up by the visible combo text, read on the window's thread.
+                    // The code must then split into exactly two parts, or pares[1] throws. That
+                    // exception ends as a failed translation in the catch below.
+                    string[] pares = ListaParIdiomas[this.Invoke(new Func<string>(() => this.comboIdiomas.Text))].ToString().Split('|');
                     string from = pares[0].ToString();
                     string to = pares[1].ToString();
                     UtilStart us = new UtilStart();
-                    string word = us.LimpiaCadena(this.txtOrigen.Text.Trim());
+                    string word = us.LimpiaCadena(this.strVolatile.Trim());
                     // word is only run through LimpiaCadena before being placed in the XML
                     // attribute. TraducirURL uses SecurityElement.Escape on its url.
                     string ResultadoWeb = Global.Conexion.Enviar("TRADUCE", "<TRADUCE word=\"" + word + "\" from=\"" + from + "\" to=\"" + to + "\" />");
 
                     if ((ResultadoWeb == null) || (ResultadoWeb == "ERROR"))
                     {
-                        // On failure, Cargando stays true. The gear keeps turning, and the window
-                        // neither expands nor shows this message.
+                        // On failure, this message is shown in place of the translation.
                         this.ResultadoTraduccion = "[Translation failed]";
                     }
                     else
                     {
-
                         this.ResultadoTraduccion = ResultadoWeb;
-
-                        this.Cargando = false;
-
-                        // When collapsed, the height is reset and ComenzarAnimacion is set, so the
-                        // next cronoCargando tick (which sees Cargando false) starts the expand
-                        // animation. When already extended, the result is written directly.
-                        if (!this.Extendido)
-                        {
-                            this.Lienzo.Height = this.AlturaInicial;
-                            this.ComenzarAnimacion = true;
-                        }
-                        else
-                            this.EscribeTraduccion();
-
                     }
-
                 }
                 catch (Exception)
                 {
+                    this.ResultadoTraduccion = "[Translation failed]";
                 }
+                // The loading ends on the window's thread, where the timers read Cargando and
+                // Lienzo. When collapsed, the height is reset and ComenzarAnimacion is set, so the
+                // next cronoCargando tick (which sees Cargando false) starts the expand animation.
+                // When already extended, the height goes back to the extended background's and the
+                // result is written directly.
+                this.Invoke((MethodInvoker)delegate
+                {
+                    this.Cargando = false;
+                    if (!this.Extendido)
+                    {
+                        this.Lienzo.Height = this.AlturaInicial;
+                        this.ComenzarAnimacion = true;
+                    }
+                    else
+                    {
+                        this.Lienzo.Height = this.fondoExtendido.Height;
+                        this.EscribeTraduccion();
+                    }
+                });
             }
         }
 
@@ -599,19 +602,24 @@ namespace ValreBex
                     this.ComenzarAnimacion = true;
                 try
                 {
-                    if (checkUrl(this.txtOrigen.Text.Trim()))
+                    // The address is the text as it was at the click; controls are only touched on
+                    // the window's thread.
+                    if (checkUrl(this.strVolatile.Trim()))
                     {
-                        string[] pares = ListaParIdiomas[this.comboIdiomas.Text].ToString().Split('|');
+                        string[] pares = ListaParIdiomas[this.Invoke(new Func<string>(() => this.comboIdiomas.Text))].ToString().Split('|');
                         string from = pares[0].ToString();
                         string lang_pair = pares[1].ToString();
                         // añadimos http://
-                        if (this.txtOrigen.Text.Substring(0, 7) != "http://")
-                            this.txtOrigen.Text = "http://" + this.txtOrigen.Text;
-                        string ResultadoWeb = Global.Conexion.Enviar("TRADUCEURL", "<TRADUCEURL url=\"" + SecurityElement.Escape(this.txtOrigen.Text.Trim()) + "\" from=\"" + from + "\" to=\"" + lang_pair + "\" />");
+                        if (this.strVolatile.Substring(0, 7) != "http://")
+                        {
+                            this.strVolatile = "http://" + this.strVolatile;
+                            this.Invoke((MethodInvoker)delegate { this.txtOrigen.Text = this.strVolatile; });
+                        }
+                        string ResultadoWeb = Global.Conexion.Enviar("TRADUCEURL", "<TRADUCEURL url=\"" + SecurityElement.Escape(this.strVolatile.Trim()) + "\" from=\"" + from + "\" to=\"" + lang_pair + "\" />");
                         Uri uriTraduccion;
                         if ((ResultadoWeb == null) || (ResultadoWeb == ""))
                         {
-                            this.txtDestino.Text = "[Translation Failure]";
+                            this.Invoke((MethodInvoker)delegate { this.txtDestino.Text = "[Translation Failure]"; });
                         }
                         else if (Uri.TryCreate(ResultadoWeb.Trim(), UriKind.Absolute, out uriTraduccion)
                             && ((uriTraduccion.Scheme == Uri.UriSchemeHttp) || (uriTraduccion.Scheme == Uri.UriSchemeHttps)))
@@ -621,7 +629,7 @@ namespace ValreBex
                         }
                         else
                         {
-                            this.txtDestino.Text = "[Translation Failure]";
+                            this.Invoke((MethodInvoker)delegate { this.txtDestino.Text = "[Translation Failure]"; });
                         }
                     }
                     else
@@ -629,18 +637,26 @@ namespace ValreBex
                         string texto = "Dirección no válida";
                         if (this.idioma == "en")
                             texto = "URL Not Valid";
-                        WinAlerta winAlerta = new WinAlerta(this, texto);
-                        winAlerta.ShowDialog();
-                        winAlerta.Dispose();
+                        this.Invoke((MethodInvoker)delegate
+                        {
+                            WinAlerta winAlerta = new WinAlerta(this, texto);
+                            winAlerta.ShowDialog();
+                            winAlerta.Dispose();
+                        });
                     }
-                    // This is reached after either a browser launch or the invalid-address alert.
-                    // If an exception is thrown earlier, the catch skips this line and the gear
-                    // keeps turning.
-                    this.Cargando = false;
                 }
-                catch (Exception)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
+                    // A newer request aborts this one without a message; any other error shows it.
+                    this.Invoke((MethodInvoker)delegate { this.txtDestino.Text = "[Translation Failure]"; });
                 }
+                // This is reached after a browser launch, the invalid-address alert or a failure.
+                // The gear stops and the height goes back, on the window's thread.
+                this.Invoke((MethodInvoker)delegate
+                {
+                    this.Cargando = false;
+                    this.Lienzo.Height = this.Extendido ? this.fondoExtendido.Height : this.AlturaInicial;
+                });
             }
         }
 
@@ -762,8 +778,8 @@ namespace ValreBex
         }
 
         /// <summary>
-        /// With no selection, text is inserted at position 0 and not at the caret. With a
-        /// selection, the selection is removed first, and the paste goes where it was. Setting Text
+        /// With no selection, text is inserted at the caret. With a selection, the selection is
+        /// removed first, and the paste goes where it was. Setting Text
         /// afterwards replaces the whole content, which drops formatting and moves the caret.
         /// </summary>
         private void menuItem2_Click(object sender, EventArgs e)
@@ -773,7 +789,7 @@ namespace ValreBex
             {
                 if (data.GetDataPresent(DataFormats.Text))
                 {
-                    int cursor = 0;
+                    int cursor = this.txtOrigen.SelectionStart;
                     if (this.txtOrigen.SelectedText.Length > 0)
                     {
                         this.txtOrigen.SelectedText = "";

@@ -280,7 +280,9 @@ namespace ValreBex
 									lugar.SetValue ("y", posY.ToString());	
 									lugar.Close();
 								}
+								aplicacion.Close();
 							}
+							beonWidgets.Close();
 						}
 					}
 				}
@@ -302,8 +304,11 @@ namespace ValreBex
 									lugar.SetValue ("y", posY.ToString());	
 									lugar.Close();
 								}
+								aplicacion.Close();
 							}
+							beonWidgets.Close();
 						}
+						keyCompleto.Close();
 					
 				}
 

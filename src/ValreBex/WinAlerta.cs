@@ -22,7 +22,7 @@ namespace ValreBex
 			this.Padre = Padre;
 
 			InitializeComponent();
-			// The alert is disposed when its parent closes. The handler stays attached to Padre.
+			// The alert is disposed when its parent closes. Dispose takes the handler off Padre.
 			this.Padre.Closed += new EventHandler(Padre_Closed);
 
 			//Centrar la ventana
@@ -43,6 +43,7 @@ namespace ValreBex
 		{
 			if( disposing )
 			{
+				this.Padre.Closed -= new EventHandler(Padre_Closed);
 				if (components != null) 
 				{
 					components.Dispose();

@@ -43,6 +43,45 @@ namespace Widgets.Tests
 				Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "el gato es grande"));
 				Assert.True(Entorno.Campo<bool>(widget, "Extendido"));
 				Assert.True(Entorno.Campo<RichTextBox>(widget, "txtDestino").Visible);
+
+				// Otra vez, ya extendido: los controles solo se tocan en su hilo y el alto no crece.
+				int alto = Entorno.Campo<System.Drawing.Rectangle>(widget, "Lienzo").Height;
+				Control.CheckForIllegalCrossThreadCalls = true;
+				try
+				{
+					Traducir(widget, "the dog is small");
+					Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "el perro es pequeño"));
+					Assert.True(Entorno.Esperar(() => !Entorno.Campo<bool>(widget, "Cargando")));
+				}
+				finally
+				{
+					Control.CheckForIllegalCrossThreadCalls = false;
+				}
+				Assert.Equal(alto, Entorno.Campo<System.Drawing.Rectangle>(widget, "Lienzo").Height);
+			}
+		}
+
+		[Fact]
+		public void SinServidorSeAvisaDelFalloYParaElEngranaje()
+		{
+			using (Form widget = Widget(1))
+			{
+				System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("127.0.0.1", 1);
+				Traducir(widget, "the cat is big");
+				Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "[Translation failed]"));
+				Assert.False(Entorno.Campo<bool>(widget, "Cargando"));
+
+				Control.CheckForIllegalCrossThreadCalls = true;
+				try
+				{
+					Traducir(widget, "http://www.example.com/");
+					Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "[Translation Failure]"));
+					Assert.True(Entorno.Esperar(() => !Entorno.Campo<bool>(widget, "Cargando")));
+				}
+				finally
+				{
+					Control.CheckForIllegalCrossThreadCalls = false;
+				}
 			}
 		}
 
@@ -104,9 +143,9 @@ namespace Widgets.Tests
 				Assert.False(menu.MenuItems[1].Enabled);
 
 				Entorno.Llamar(origen, "OnEnter", System.EventArgs.Empty);
-				origen.Select(0, 0);
+				origen.Select(4, 0);
 				menu.MenuItems[1].PerformClick();
-				Assert.Equal("hola mundohola mundo", origen.Text);
+				Assert.Equal("holahola mundo mundo", origen.Text);
 			}
 		}
 
