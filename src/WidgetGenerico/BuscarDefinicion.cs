@@ -65,7 +65,8 @@ namespace WidgetGenerico
 		public void Iniciar(string strBusqueda, string idioma)
 		{
             string strUrlWikipedia = urlWikipedia.Replace("<IDIOMA>", idioma);
-			string url = System.Web.HttpUtility.UrlPathEncode(strBusqueda);
+			// The term is a query value, so '&', '#' and '+' are escaped too.
+			string url = Uri.EscapeDataString(strBusqueda);
             urlBuscar = strUrlWikipedia + url;
             Console.WriteLine("-->" + urlBuscar);
 
@@ -79,6 +80,7 @@ namespace WidgetGenerico
 		private void GetURL()
 		{
 			XmlDocument xmldoc = null;
+			HttpWebResponse httpResponse = null;
 
 			try
 			{
@@ -86,7 +88,7 @@ namespace WidgetGenerico
 
 				httpRequest.UserAgent = "Mozilla/5.001 (windows; U; NT4.0; en-us) Gecko/25250101 quaverex MetaPedia (quaverex networks solutions)";
 					
-				HttpWebResponse httpResponse = (HttpWebResponse) httpRequest.GetResponse();			
+				httpResponse = (HttpWebResponse) httpRequest.GetResponse();			
 
 				Stream responseStream = httpResponse.GetResponseStream();
 
@@ -107,6 +109,9 @@ namespace WidgetGenerico
 			}
 			catch
 			{
+				// Closing the response also closes its stream.
+				if (httpResponse != null)
+					httpResponse.Close();
 				DelegateDatos(null);
 			}
 

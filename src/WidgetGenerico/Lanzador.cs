@@ -193,8 +193,9 @@ namespace WidgetGenerico
 
 		void txtBuscar_KeyDown(object sender, KeyEventArgs e)
 		{
+			// Enter searches as the button does, with its checks.
 			if (e.KeyCode == Keys.Return)
-				IniciarBusqueda(txtBuscar.Text);
+				Lanzador_beonWidget_AreaClick("botBuscar");
 		}
 		void MostrarCreditos()
 		{
@@ -310,6 +311,7 @@ namespace WidgetGenerico
 			
 			// Efecto crecer o decrecer
 			creciendo = true;
+			dibujando = true;
 			
 			// Disparar alarma
 			cronoEfecto.Start();
@@ -333,6 +335,7 @@ namespace WidgetGenerico
 			
 			// Efecto crecer o decrecer
 			creciendo = false;
+			dibujando = true;
 			
 			// Disparar alarma
 			cronoEfecto.Start();
@@ -398,6 +401,7 @@ namespace WidgetGenerico
 			// Tener el fondo transparente
 			SolidBrush sld = new SolidBrush (System.Drawing.Color.Transparent);
 			g.FillRectangle(sld,0,0,lienzoW,lienzoH);
+			sld.Dispose();
 			
 			// Mostrar el fondo del widget
 			Bitmap currentBitmap = null;
@@ -415,6 +419,7 @@ namespace WidgetGenerico
 			// Colocar el pie
 			pieY = currentBitmap.Height;
 			g.DrawImage(btmPie, 0, currentBitmap.Height, btmPie.Width, btmPie.Height);
+			currentBitmap.Dispose();
 			
 			// Cambiar el fondo del widget
 			beonWidget_CambiarFondo(btmBitmap);
@@ -429,8 +434,8 @@ namespace WidgetGenerico
 			else
 				lienzoH -= incY;
 			
-			// Liberar recursos
-			dibujando = false;
+			// Liberar recursos; the resize goes on while the timer runs
+			dibujando = cronoEfecto.Enabled;
 			btmBitmap.Dispose();
 			g.Dispose();
 			GC.Collect();
@@ -453,6 +458,7 @@ namespace WidgetGenerico
 			// Hacer el fondo transparente
 			SolidBrush sld = new System.Drawing.SolidBrush(System.Drawing.Color.Transparent);
 			g.FillRectangle(sld, 0, 0, tmp.Width, tmp.Height);
+			sld.Dispose();
 
 			// Hacer el corte
 			g.DrawImage(bitBase, 
@@ -613,7 +619,7 @@ namespace WidgetGenerico
 						string[] arr = url.Split('/');
 						string termino = arr[arr.Length - 1];
 						txtBuscar.Text = termino;
-						IniciarBusqueda(termino);
+						Lanzador_beonWidget_AreaClick("botBuscar");
 					}
 					catch{}
 				}

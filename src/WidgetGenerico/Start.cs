@@ -85,7 +85,9 @@ namespace WidgetGenerico
 							intKey.SetValue("y", posY.ToString());
 							intKey.Close();
 						}
+						exeKey.Close();
 					}
+					beonKey.Close();
 				}
 			}
 			/// <summary>
@@ -108,8 +110,11 @@ namespace WidgetGenerico
 							intKey.SetValue("y", posY.ToString());
 							intKey.Close();
 						}
+						exeKey.Close();
 					}
+					beonKey.Close();
 				}
+				rKey.Close();
 			} 
 			public bool BeonExiste ()
 			{

@@ -80,6 +80,7 @@ namespace WidgetGenerico
 				databytes = wClient.DownloadData(archivo);
 				MemoryStream imageData = new MemoryStream();
 				imageData.Write(databytes, 0, databytes.Length);
+				imageData.Position = 0;
 				// GDI+ reads from the stream for the whole life of the bitmap, so imageData must
 				// stay open.
 				Bitmap fondo0 = (Bitmap)Bitmap.FromStream(imageData);
@@ -92,6 +93,8 @@ namespace WidgetGenerico
 				btmFondo = new Bitmap(200, 200);
 				Graphics gr = System.Drawing.Graphics.FromImage(btmFondo);
 				gr.FillRectangle(sb, 0, 0, 200, 200);
+				gr.Dispose();
+				sb.Dispose();
 				fondo = btmFondo;
 			}
 			return (fondo);

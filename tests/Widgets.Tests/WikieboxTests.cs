@@ -60,6 +60,8 @@ namespace Widgets.Tests
 			Assert.DoesNotContain("href=\"#", definicion);
 			Assert.Contains("href=\"/wiki/Felidae\"", definicion);
 			Assert.Contains("href=\"http://www.gatos.example/\"", definicion);
+			// El término llega entero aunque lleve '&', '#' o '+'.
+			Assert.Contains("<b>C++ &amp; C#</b>", Buscar("C++ & C#", "es"));
 		}
 
 		[Theory]
@@ -80,11 +82,19 @@ namespace Widgets.Tests
 				// Ningún control tapa el botón: quedan donde los puso el diseñador.
 				Assert.Null(widget.GetChildAtPoint(new Point(347, 43)));
 				int controles = widget.Controls.Count;
+				TextBox texto = Entorno.Campo<TextBox>(widget, "txtBuscar");
 				Entorno.Pulsar(widget, 347, 43);
+				Entorno.Llamar(texto, "OnKeyDown", new KeyEventArgs(Keys.Return));
 				Assert.False(Entorno.Campo<bool>(widget, "buscando"));
 				Assert.Equal(controles, widget.Controls.Count);
 
-				Crecer(widget, "Gato");
+				// Intro, con una búsqueda en marcha, no lanza otra.
+				texto.Text = "Gato";
+				Entorno.Llamar(texto, "OnKeyDown", new KeyEventArgs(Keys.Return));
+				Assert.True(Entorno.Campo<bool>(widget, "buscando"));
+				Entorno.Llamar(texto, "OnKeyDown", new KeyEventArgs(Keys.Return));
+				Assert.Equal(controles + 1, widget.Controls.Count);
+				Assert.True(Entorno.Esperar(() => Entorno.Campo<bool>(widget, "widgetEstirado")));
 				Assert.Contains("gato doméstico", Entorno.Campo<string>(widget, "htmlDefinicion"));
 				Assert.Equal(310, widget.ClientSize.Height);
 			}
