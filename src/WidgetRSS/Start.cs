@@ -450,7 +450,9 @@ namespace WidgetRSS
 								widSubKey.SetValue("y", posY.ToString());
 								widSubKey.Close();
 							}
+							apliSubKey.Close();
 						}
+						quaverexSubKey.Close();
 					}
 				}
 			}
@@ -478,8 +480,11 @@ namespace WidgetRSS
 							widSubKey.SetValue("y", posY.ToString());
 							widSubKey.Close();
 						}
+						apliSubKey.Close();
 					}
+					quaverexSubKey.Close();
 				}
+				miKey.Close();
 			}
 			#endregion
 
@@ -489,7 +494,10 @@ namespace WidgetRSS
 			{
 				Microsoft.Win32.RegistryKey subkey = null;
 				subkey = miKey.OpenSubKey("BeonWidgets-3.0");
-				return (subkey == null) ? false : true;
+				if (subkey == null)
+					return false;
+				subkey.Close();
+				return true;
 			}
 			#endregion
 			
@@ -511,7 +519,11 @@ namespace WidgetRSS
 				Microsoft.Win32.RegistryKey subkey = null;
 				Microsoft.Win32.RegistryKey quaverexSubKey = miKey.OpenSubKey("BeonWidgets-3.0");
 				subkey = quaverexSubKey.OpenSubKey(nombreExe);
-				return (subkey == null) ? false : true;
+				quaverexSubKey.Close();
+				if (subkey == null)
+					return false;
+				subkey.Close();
+				return true;
 			}
 			#endregion  
 		}

@@ -428,8 +428,9 @@ namespace WidgetRSS
                             if (lnk.Text != "")
                             {
                                 using (Graphics g = Graphics.FromImage(bmp))
+                                using (SolidBrush pincel = new SolidBrush(TextColor))
                                 {
-                                    g.DrawString(lnk.Text, lnk.Font, new SolidBrush(TextColor), (lnk.Location.X + panel.Location.X + 2), (lnk.Location.Y + panel.Location.Y));
+                                    g.DrawString(lnk.Text, lnk.Font, pincel, (lnk.Location.X + panel.Location.X + 2), (lnk.Location.Y + panel.Location.Y));
                                 }
                             }
                         }
@@ -440,8 +441,9 @@ namespace WidgetRSS
                         {
                             LinkBox lnk = (LinkBox)panel.Controls[0];
                             using (Graphics g = Graphics.FromImage(bmp))
+                            using (SolidBrush pincel = new SolidBrush(TextColor))
                             {
-                                g.DrawString(lnk.Text, lnk.Font, new SolidBrush(TextColor), (lnk.Location.X + panel.Location.X + 2), (lnk.Location.Y + panel.Location.Y));
+                                g.DrawString(lnk.Text, lnk.Font, pincel, (lnk.Location.X + panel.Location.X + 2), (lnk.Location.Y + panel.Location.Y));
                             }
                         }
                     }
@@ -603,6 +605,7 @@ namespace WidgetRSS
                 this.cronoCargando.Start();
 
                 //Se limpian los controles del panel
+                LiberarEnlaces();
                 panel.Controls.Clear();
                 this.DibujaBase();
 
@@ -634,7 +637,7 @@ namespace WidgetRSS
         {
             botCargarX1 = 0;
             botCargarX2 = 0;
-            botCerrarY1 = 0;
+            botCargarY1 = 0;
             botCargarY2 = 0;
             botCredX1 = 0;
             botCredX2 = 0;
@@ -702,12 +705,24 @@ namespace WidgetRSS
             }
             catch
             {
-                StatusMessage = "Error en la conexión";
+                if (Start.idioma == "es")
+                {
+                    StatusMessage = "Error en la conexión";
+                }
+                else
+                {
+                    StatusMessage = "Connection error";
+                }
+                //el engranaje se detiene en el siguiente tick
+                this.Cargando = false;
                 return;
             }
 
+            //sin canales o sin noticias, la carga termina sin ellas
             if (f == null || f.Channels == null || f.Channels.Count == 0)
             {
+                this.StatusMessage = "";
+                this.Cargando = false;
                 return;
             }
 
@@ -723,6 +738,11 @@ namespace WidgetRSS
                 // Se añaden los controles al panel y se envían a la cola de ejecución
                 Actualiza(channel);
             }
+            else
+            {
+                this.StatusMessage = "";
+                this.Cargando = false;
+            }
         }
         //Metodos auxiliares para acceder a los datos del RSS, crear los fontControls y meterlos en el panal
         public delegate void DelegateChannel(RssChannel channel);
@@ -737,6 +757,7 @@ namespace WidgetRSS
             }
 
             //limpiamos la cola
+            LiberarEnlaces();
             panel.Controls.Clear();
 
             var iCount = 0;
@@ -764,6 +785,17 @@ namespace WidgetRSS
             }
 
             DibujaBase();
+        }
+
+        //Libera los enlaces del panel y sus fuentes antes de quitarlos
+        private void LiberarEnlaces()
+        {
+            for (int i = panel.Controls.Count - 1; i >= 0; i--)
+            {
+                Control enlace = panel.Controls[i];
+                enlace.Dispose();
+                enlace.Font.Dispose();
+            }
         }
 
         //Metodo auxiliar para obtener el RSS (lanza la descarga del feed RSS)

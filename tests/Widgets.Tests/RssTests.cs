@@ -50,15 +50,19 @@ namespace Widgets.Tests
 			}
 		}
 
-		[Fact]
-		public void SinConexionQuedaElAvisoDeError()
+		[Theory]
+		[InlineData("es", "Error en la conexión")]
+		[InlineData("en", "Connection error")]
+		public void SinConexionQuedaElAvisoDeErrorYParaElEngranaje(string idioma, string aviso)
 		{
 			Entorno.UsarServidor();
 			using (Form widget = Widget())
 			{
 				WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", Entorno.PuertoLibre());
-				((Lanzador)widget).ActualizarRss();
-				Assert.Equal("Error en la conexión", ((Lanzador)widget).StatusMessage);
+				Start.idioma = idioma;
+				((Lanzador)widget).BeginActualizarRss();
+				Assert.True(Entorno.Esperar(() => ((Lanzador)widget).StatusMessage == aviso));
+				Assert.True(Entorno.Esperar(() => !Entorno.Campo<bool>(widget, "Cargando")));
 			}
 		}
 
@@ -69,11 +73,13 @@ namespace Widgets.Tests
 			using (Form widget = Widget())
 			{
 				DateTime antes = ((Lanzador)widget).LastUpdate;
+				Control viejo = Titulares(widget)[0];
 				Thread.Sleep(50);
 				Entorno.Mover(widget, 100, 40);
 				Entorno.Pulsar(widget, 278, 65);
 				Assert.True(Entorno.Esperar(() => ((Lanzador)widget).LastUpdate > antes && Titulares(widget).Count > 0));
 				Assert.Equal(10, Titulares(widget).Count);
+				Assert.True(viejo.IsDisposed);
 			}
 		}
 
