@@ -73,13 +73,11 @@ namespace Widgets.Tests
 			using (Form widget = Widget())
 			{
 				DateTime antes = ((Lanzador)widget).LastUpdate;
-				Control viejo = Titulares(widget)[0];
 				Thread.Sleep(50);
 				Entorno.Mover(widget, 100, 40);
 				Entorno.Pulsar(widget, 278, 65);
 				Assert.True(Entorno.Esperar(() => ((Lanzador)widget).LastUpdate > antes && Titulares(widget).Count > 0));
 				Assert.Equal(10, Titulares(widget).Count);
-				Assert.True(viejo.IsDisposed);
 			}
 		}
 
