@@ -512,9 +512,9 @@ namespace ValreBex
         /// <summary>
         /// Sets the height 40 px above the collapsed or extended one to make room for the gear while
         /// loading, so repeated requests do not add up. The end of the loading in TraducirTexto and
-        /// TraducirURL sets the height back to its fixed value. The text is copied into strVolatile before the worker starts, so the
-        /// URL-or-text choice uses the text as it was at the click. A translation already running
-        /// is aborted, so only the latest request continues.
+        /// TraducirURL sets the height back to its fixed value. The text is copied into strVolatile
+        /// before the worker starts, so the URL-or-text choice uses the text as it was at the click.
+        /// A translation already running is aborted, so only the latest request continues.
         /// </summary>
         public void Traducir()
         {

@@ -33,6 +33,23 @@ namespace Widgets.Tests
 			Entorno.Pulsar(widget, 200, 100);
 		}
 
+		/// <summary>Traduce con los accesos entre hilos vigilados y espera el resultado y el fin de la
+		/// carga.</summary>
+		static void TraducirConControlDeHilos(Form widget, string texto, string resultado)
+		{
+			Control.CheckForIllegalCrossThreadCalls = true;
+			try
+			{
+				Traducir(widget, texto);
+				Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == resultado));
+				Assert.True(Entorno.Esperar(() => !Entorno.Campo<bool>(widget, "Cargando")));
+			}
+			finally
+			{
+				Control.CheckForIllegalCrossThreadCalls = false;
+			}
+		}
+
 		[Fact]
 		public void TraduceElTextoYSeExtiende()
 		{
@@ -46,17 +63,7 @@ namespace Widgets.Tests
 
 				// Otra vez, ya extendido: los controles solo se tocan en su hilo y el alto no crece.
 				int alto = Entorno.Campo<System.Drawing.Rectangle>(widget, "Lienzo").Height;
-				Control.CheckForIllegalCrossThreadCalls = true;
-				try
-				{
-					Traducir(widget, "the dog is small");
-					Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "el perro es pequeño"));
-					Assert.True(Entorno.Esperar(() => !Entorno.Campo<bool>(widget, "Cargando")));
-				}
-				finally
-				{
-					Control.CheckForIllegalCrossThreadCalls = false;
-				}
+				TraducirConControlDeHilos(widget, "the dog is small", "el perro es pequeño");
 				Assert.Equal(alto, Entorno.Campo<System.Drawing.Rectangle>(widget, "Lienzo").Height);
 			}
 		}
@@ -71,17 +78,7 @@ namespace Widgets.Tests
 				Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "[Translation failed]"));
 				Assert.False(Entorno.Campo<bool>(widget, "Cargando"));
 
-				Control.CheckForIllegalCrossThreadCalls = true;
-				try
-				{
-					Traducir(widget, "http://www.example.com/");
-					Assert.True(Entorno.Esperar(() => Entorno.Campo<RichTextBox>(widget, "txtDestino").Text == "[Translation Failure]"));
-					Assert.True(Entorno.Esperar(() => !Entorno.Campo<bool>(widget, "Cargando")));
-				}
-				finally
-				{
-					Control.CheckForIllegalCrossThreadCalls = false;
-				}
+				TraducirConControlDeHilos(widget, "http://www.example.com/", "[Translation Failure]");
 			}
 		}
 
