@@ -47,7 +47,7 @@ namespace ValreBex
         private int EngranajeX1 = 124;
         private int EngranajeY1 = 126;
         private System.Windows.Forms.Timer CronoExtender;
-        private bool MostrarPestanas;                               // flga de muestra de pestañas
+        private bool MostrarPestanas;                               // flag de muestra de pestañas
         private Bitmap botPestana;                                  // imagen de pestañas
         private int PestanaX = 312;
         private int PestanaY = 20;
@@ -64,7 +64,7 @@ namespace ValreBex
         private Bitmap fondoRecogido;
         public bool MuestraToolTip = true;
         public bool MostrandoToolTip;
-        private ToolTip t;
+        private ToolTip toolTip;
         private bool boolTxtDestino;                                // añadimos txtDestino la primera vez
         // Cargando
         private System.Windows.Forms.Timer cronoCargando;
@@ -74,16 +74,16 @@ namespace ValreBex
         private bool Cargando;
         private string ResultadoTraduccion = "";
         private bool ComenzarAnimacion;
-        private volatile string strVolatile = "";
+        private volatile string textoATraducir = "";
         private string flagContextMenu;                             // indica si el popUp es de txtOrigen o txtDestino
         private Container components = null;
 
         private void BeginTraducir()
         {
             //es url
-            if (strVolatile.Length >= 7)
+            if (textoATraducir.Length >= 7)
             {
-                if (strVolatile.Substring(0, 7) != "http://")
+                if (textoATraducir.Substring(0, 7) != "http://")
                     TraducirTexto();
                 else
                     TraducirURL();
@@ -224,9 +224,9 @@ namespace ValreBex
             this.CronoExtender.Interval = 1000;
             this.CronoExtender.Tick += new EventHandler(this.CronoExtender_Tick);
             this.cronoCargando = new System.Windows.Forms.Timer();
-            // 0x32 is 50 ms per gear frame. With six frames, one full turn of the loading
-            // animation takes 300 ms.
-            this.cronoCargando.Interval = 0x32;
+            // 50 ms per gear frame. With six frames, one full turn of the loading animation takes
+            // 300 ms.
+            this.cronoCargando.Interval = 50;
             this.cronoCargando.Tick += new EventHandler(this.cronoCargando_Tick);
             if (Start.idioma == "es")
             {
@@ -295,28 +295,28 @@ namespace ValreBex
             this.idioma = idioma;
 
             // PANTALLA INICIAL
-            this.TraducirX2 = this.TraducirX1 + 0x54;
+            this.TraducirX2 = this.TraducirX1 + 84;
             // Example: the Translate button spans X 168–252 (168 + 84) and Y 91–115 (91 + 24). The
             // mouse tests use strict > and <, so the edge pixels themselves do not count as a hit.
-            this.TraducirY2 = this.TraducirY1 + 0x18;
-            this.RecogerX2 = this.RecogerX1 + 0x19;
-            this.RecogerY2 = this.RecogerY1 + 0x19;
+            this.TraducirY2 = this.TraducirY1 + 24;
+            this.RecogerX2 = this.RecogerX1 + 25;
+            this.RecogerY2 = this.RecogerY1 + 25;
 
             // Close and Credits share the tab column starting at PestanaX (312), each 19 px wide.
             // Close sits at Y 20–39 and Credits at Y 46–65, so the two boxes do not overlap.
             this.CerrarX1 = PestanaX;
-            this.CerrarX2 = this.CerrarX1 + 0x13;
-            this.CerrarY1 = 20;
-            this.CerrarY2 = this.CerrarY1 + 0x13;
+            this.CerrarX2 = this.CerrarX1 + 19;
+            this.CerrarY1 = PestanaY;
+            this.CerrarY2 = this.CerrarY1 + 19;
             this.CreditosX1 = PestanaX;
-            this.CreditosX2 = this.CreditosX1 + 0x13;
-            this.CreditosY2 = this.CreditosY1 + 0x13;
+            this.CreditosX2 = this.CreditosX1 + 19;
+            this.CreditosY2 = this.CreditosY1 + 19;
 
-            this.LogoX2 = this.LogoX1 + 0x26;
-            this.LogoY2 = this.LogoY1 + 0x13;
+            this.LogoX2 = this.LogoX1 + 38;
+            this.LogoY2 = this.LogoY1 + 19;
 
             // Parámetros de tamaño de ventana
-            this.Lienzo = new Rectangle(0, 0, 0x13e, 0x84);
+            this.Lienzo = new Rectangle(0, 0, 318, 132);
             this.AlturaInicial = this.Lienzo.Height;
             RegWidget registry = new RegWidget();
             registry.Load(nombreExe, instancia);
@@ -391,7 +391,7 @@ namespace ValreBex
             this.CronoAnimacion.Stop();
             if (!this.Extendido)
             {
-                if (this.Lienzo.Height < (0xd5 - this.VelocidadAnimacion))
+                if (this.Lienzo.Height < (213 - this.VelocidadAnimacion))
                 {
                     this.Extendiendo = true;
                     this.Lienzo.Height += this.VelocidadAnimacion;
@@ -411,18 +411,18 @@ namespace ValreBex
                     this.Lienzo.Height = this.fondoExtendido.Height;
                     this.DibujaBase();
                     // Once the window is extended, the logo and gear move to their lower
-                    // positions, 188 and 207 (0xcf). The collapse branch moves them back to 98
-                    // and 126 (0x7e), so these pairs must stay matched.
+                    // positions, 188 and 207. The collapse branch moves them back to 98 and 126, so
+                    // these pairs must stay matched.
                     this.LogoY1 = 188;
-                    this.LogoY2 = this.LogoY1 + 0x13;
-                    this.EngranajeY1 = 0xcf;
+                    this.LogoY2 = this.LogoY1 + 19;
+                    this.EngranajeY1 = 207;
                     // txtDestino is added to the form, and the client area is resized to 384 ×
                     // 277, only on the first expansion. Later expansions reuse it and only toggle
                     // Visible.
                     if (!this.boolTxtDestino)
                     {
                         base.Controls.Add(this.txtDestino);
-                        base.ClientSize = new Size(0x180, 0x115);
+                        base.ClientSize = new Size(384, 277);
                         this.boolTxtDestino = true;
                     }
                     this.EscribeTraduccion();
@@ -441,8 +441,8 @@ namespace ValreBex
                 this.Lienzo.Height = this.AlturaInicial;
                 base.beonWidget_CambiarFondo(this.fondoRecogido);
                 this.LogoY1 = 98;
-                this.LogoY2 = this.LogoY1 + 0x13;
-                this.EngranajeY1 = 0x7e;
+                this.LogoY2 = this.LogoY1 + 19;
+                this.EngranajeY1 = 126;
                 this.MostrarPestanas = false; // ocultamos las pestañas
             }
         }
@@ -512,8 +512,9 @@ namespace ValreBex
         /// <summary>
         /// Sets the height 40 px above the collapsed or extended one to make room for the gear while
         /// loading, so repeated requests do not add up. The end of the loading in TraducirTexto and
-        /// TraducirURL sets the height back to its fixed value. The text is copied into strVolatile
-        /// before the worker starts, so the URL-or-text choice uses the text as it was at the click.
+        /// TraducirURL sets the height back to its fixed value. The text is copied into
+        /// textoATraducir before the worker starts, so the URL-or-text choice uses the text as it
+        /// was at the click.
         /// A translation already running is aborted, so only the latest request continues.
         /// </summary>
         public void Traducir()
@@ -522,7 +523,7 @@ namespace ValreBex
             this.Lienzo.Height = (this.Extendido ? this.fondoExtendido.Height : this.AlturaInicial) + 40;
             this.cronoCargando.Start();
             this.DibujaBase();
-            this.strVolatile = this.txtOrigen.Text;
+            this.textoATraducir = this.txtOrigen.Text;
             if (this.ThreadTraduciendo != null)
             {
                 if (this.ThreadTraduciendo.IsAlive)
@@ -546,10 +547,10 @@ namespace ValreBex
                     // The code must then split into exactly two parts, or pares[1] throws. That
                     // exception ends as a failed translation in the catch below.
                     string[] pares = ListaParIdiomas[this.Invoke(new Func<string>(() => this.comboIdiomas.Text))].ToString().Split('|');
-                    string from = pares[0].ToString();
-                    string to = pares[1].ToString();
+                    string from = pares[0];
+                    string to = pares[1];
                     UtilStart us = new UtilStart();
-                    string word = us.LimpiaCadena(this.strVolatile.Trim());
+                    string word = us.LimpiaCadena(this.textoATraducir.Trim());
                     // word is only run through LimpiaCadena before being placed in the XML
                     // attribute. TraducirURL uses SecurityElement.Escape on its url.
                     string ResultadoWeb = Global.Conexion.Enviar("TRADUCE", "<TRADUCE word=\"" + word + "\" from=\"" + from + "\" to=\"" + to + "\" />");
@@ -604,18 +605,18 @@ namespace ValreBex
                 {
                     // The address is the text as it was at the click; controls are only touched on
                     // the window's thread.
-                    if (checkUrl(this.strVolatile.Trim()))
+                    if (checkUrl(this.textoATraducir.Trim()))
                     {
                         string[] pares = ListaParIdiomas[this.Invoke(new Func<string>(() => this.comboIdiomas.Text))].ToString().Split('|');
-                        string from = pares[0].ToString();
-                        string lang_pair = pares[1].ToString();
+                        string from = pares[0];
+                        string to = pares[1];
                         // añadimos http://
-                        if (this.strVolatile.Substring(0, 7) != "http://")
+                        if (this.textoATraducir.Substring(0, 7) != "http://")
                         {
-                            this.strVolatile = "http://" + this.strVolatile;
-                            this.Invoke((MethodInvoker)delegate { this.txtOrigen.Text = this.strVolatile; });
+                            this.textoATraducir = "http://" + this.textoATraducir;
+                            this.Invoke((MethodInvoker)delegate { this.txtOrigen.Text = this.textoATraducir; });
                         }
-                        string ResultadoWeb = Global.Conexion.Enviar("TRADUCEURL", "<TRADUCEURL url=\"" + SecurityElement.Escape(this.strVolatile.Trim()) + "\" from=\"" + from + "\" to=\"" + lang_pair + "\" />");
+                        string ResultadoWeb = Global.Conexion.Enviar("TRADUCEURL", "<TRADUCEURL url=\"" + SecurityElement.Escape(this.textoATraducir.Trim()) + "\" from=\"" + from + "\" to=\"" + to + "\" />");
                         Uri uriTraduccion;
                         if ((ResultadoWeb == null) || (ResultadoWeb == ""))
                         {
@@ -693,14 +694,14 @@ namespace ValreBex
             {
                 // Places the tooltip relative to the Translate button. Example at the starting
                 // layout: X offset 84 / 2 − 10 = 32, and Y offset 24 / 2 + 91 + 5 = 108.
-                int pX = base.Location.X + (int)((this.TraducirX2 - this.TraducirX1) / 2) - 10;
-                int pY = base.Location.Y + (int)((this.TraducirY2 - this.TraducirY1) / 2) + this.TraducirY1 + 5;
+                int pX = base.Location.X + (this.TraducirX2 - this.TraducirX1) / 2 - 10;
+                int pY = base.Location.Y + (this.TraducirY2 - this.TraducirY1) / 2 + this.TraducirY1 + 5;
 
                 // DIBUJA TOOLTIP
-                this.t = new ToolTip(this);
-                this.t.StartPosition = FormStartPosition.Manual;
-                this.t.Location = new Point(pX, pY);
-                this.t.Show();
+                this.toolTip = new ToolTip(this);
+                this.toolTip.StartPosition = FormStartPosition.Manual;
+                this.toolTip.Location = new Point(pX, pY);
+                this.toolTip.Show();
             }
         }
 
@@ -835,10 +836,10 @@ namespace ValreBex
             // 160 = movimiento del ratón
             if (m.Msg == 161)
             {
-                if (this.t != null)
+                if (this.toolTip != null)
                 {
                     this.MostrandoToolTip = false;
-                    this.t.Close();
+                    this.toolTip.Close();
                 }
 
                 if (((Cursor.Position.X - base.Left) > this.TraducirX1) && ((Cursor.Position.X - base.Left) < this.TraducirX2))

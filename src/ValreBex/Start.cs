@@ -205,10 +205,10 @@ namespace ValreBex
 			// ShowInTaskbar is set before reading Handle. Changing it recreates the window handle,
 			// which would drop a style applied earlier.
 			ShowInTaskbar = false;
-			int exStyle = Win32.GetWindowLong(Handle, (int)Win32.GWL_EXSTYLE);
+			int exStyle = Win32.GetWindowLong(Handle, Win32.GWL_EXSTYLE);
 			// OR-ing in WS_EX_TOOLWINDOW keeps the existing extended styles, and tool windows get
 			// no taskbar button.
-			Win32.SetWindowLong(Handle, (int)Win32.GWL_EXSTYLE, exStyle | (int)Win32.WS_EX_TOOLWINDOW);
+			Win32.SetWindowLong(Handle, Win32.GWL_EXSTYLE, exStyle | Win32.WS_EX_TOOLWINDOW);
 		}
 
 		public static void HideFromTaskList(Form widget)
@@ -332,11 +332,9 @@ namespace ValreBex
 				// Obtiene el nombre del ejecutable con el cual se está corriendo la aplicación
 				private string miNombreExe()
 				{
-					string elExe;
-					string s = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+					string s = System.Reflection.Assembly.GetExecutingAssembly().Location;
 					string[] nombres = s.Split ('\\');
-					elExe = nombres[nombres.Length-1];
-					return elExe;
+					return nombres[nombres.Length-1];
 				}
 
 				//Verifica si existe la aplicación
@@ -522,26 +520,24 @@ namespace ValreBex
 		public static void Cerrar()
 		{
 			// The instance is marked hidden before exiting. The exit handler then sends MECIERRO.
-			Common.RegWidget RegWidget = new Common.RegWidget();
+			Common.RegWidget reg = new Common.RegWidget();
 
 			// Marca la instancia como oculta en el registro
 			string nombreExe = miNombreExe();
 
-			RegWidget.Load(nombreExe, instancia);
+			reg.Load(nombreExe, instancia);
 	
-			RegWidget.Oculta = true;
+			reg.Oculta = true;
 			
-			RegWidget.Save();
+			reg.Save();
 			Application.Exit();
 		}
 				
 		private static string miNombreExe()
 		{
-			string elExe;
-			string s = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+			string s = System.Reflection.Assembly.GetExecutingAssembly().Location;
 			string[] nombres = s.Split (System.IO.Path.DirectorySeparatorChar);
-			elExe = nombres[nombres.Length-1];
-			return elExe;
+			return nombres[nombres.Length-1];
 		}
 
 
@@ -556,27 +552,27 @@ namespace ValreBex
 
 			Point Posicion    = new Point(X,Y);
 			
-			Common.RegWidget  RegWidget = new Common.RegWidget();
+			Common.RegWidget  reg = new Common.RegWidget();
 
-			if (Common.RegWidget.BeonExiste() == true)
+			if (Common.RegWidget.BeonExiste())
 			{
 
 				string nombreExe = miNombreExe();
 
-				if (RegWidget.Existe(nombreExe) == true)
+				if (reg.Existe(nombreExe))
 				{
 
 
-					RegWidget.Load(nombreExe, instancia);
+					reg.Load(nombreExe, instancia);
 
 					// Obtiene los valores X-Y
-					int labelX = RegWidget.X;
-					int labelY2 = RegWidget.Y;
+					int guardadaX = reg.X;
+					int guardadaY = reg.Y;
 
-					if (labelX != -1 && labelY2 != -1)
+					if (guardadaX != -1 && guardadaY != -1)
 					{
-						Posicion.X = labelX;
-						Posicion.Y = labelY2;
+						Posicion.X = guardadaX;
+						Posicion.Y = guardadaY;
 					}
 				}
 			}

@@ -157,12 +157,12 @@ namespace Widgets.Tests
 			{
 				Assert.Equal("S", new RegWidget().GetValor("ValreBex.exe", 1, "MostrarAyuda"));
 				Entorno.Mover(widget, 200, 100);
-				Form ayuda = Entorno.Campo<Form>(widget, "t");
+				Form ayuda = Entorno.Campo<Form>(widget, "toolTip");
 				Assert.Equal("ToolTip", ayuda.Name);
 				Assert.True(ayuda.Visible);
 				Assert.Contains("Traducir", ayuda.Controls[0].Text);
 				Entorno.Mover(widget, 201, 101);
-				Assert.Same(ayuda, Entorno.Campo<Form>(widget, "t"));
+				Assert.Same(ayuda, Entorno.Campo<Form>(widget, "toolTip"));
 				Entorno.Pulsar(widget, 100, 120);
 				Assert.True(Entorno.Esperar(() => ayuda.IsDisposed, 3000));
 			}
@@ -171,7 +171,7 @@ namespace Widgets.Tests
 			using (Form widget = Widget(2))
 			{
 				Entorno.Mover(widget, 200, 100);
-				Assert.Null(Entorno.Campo<Form>(widget, "t"));
+				Assert.Null(Entorno.Campo<Form>(widget, "toolTip"));
 			}
 		}
 	}
