@@ -71,7 +71,7 @@ namespace WidgetGenerico
 			if (index > 5)
 				index = 0;
 
-			Image = (Image) arrImages[index];
+			Image = arrImages[index];
 		}
 	}
 }

@@ -323,7 +323,7 @@ namespace WidgetGenerico
 		void IniciarDecrecer()
 		{
 			// Capturar todo el fondo
-			Bitmap btmFB = (Bitmap) beonWidget_Capture();
+			Bitmap btmFB = beonWidget_Capture();
 			// Guardar en fondo del control
 			beonWidget_CambiarFondo(btmFB);
 			// Ocultar definición
@@ -489,7 +489,7 @@ namespace WidgetGenerico
 		{
 			try
 			{
-				string CurrentAssemblyPath = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+				string CurrentAssemblyPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
 				// Keeps the directory including its trailing separator.
 				CurrentAssemblyPath = CurrentAssemblyPath.Substring(0, CurrentAssemblyPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				Assembly ExecutingAssembly = Assembly.LoadFile(CurrentAssemblyPath + "Complementos.dll");
@@ -517,9 +517,8 @@ namespace WidgetGenerico
 		{
 			buscando = true;
 			
-			string str = strBuscar;
 			// The term is always sent in lower case.
-			str = str.ToLower();
+			string str = strBuscar.ToLower();
 			
 			// Crear el objeto de la animación
 			aniEngra = new Animacion();

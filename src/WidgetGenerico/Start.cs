@@ -125,13 +125,9 @@ namespace WidgetGenerico
 			}
 			private String miNombreExe()
 			{
-				String nomExe;
-				string str=System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-				string[] arrayDelimitadores={"\\"};
-				string[] stringSeparators = arrayDelimitadores;
-				string[] resultPaths = str.Split(stringSeparators[0].ToCharArray());
-				nomExe= resultPaths[Convert.ToInt16(resultPaths.GetUpperBound(0))];
-				return (nomExe);
+				string str=System.Reflection.Assembly.GetExecutingAssembly().Location;
+				string[] resultPaths = str.Split('\\');
+				return resultPaths[resultPaths.Length - 1];
 			}
 			/// <summary>
 			/// Assumes BeonWidgets-3.0 exists. The constructor calls this only after BeonExiste
@@ -288,22 +284,19 @@ namespace WidgetGenerico
 				// passes here but is rejected there.
 				if (mensaje.StartsWith("BLOADER") || mensaje.StartsWith("BPANEL"))
 				{
-					String str = mensaje;
-					string[] arrayDelimitadores = { "=" };
-					string[] stringSeparators = arrayDelimitadores;
-					string[] resultPaths = str.Split(stringSeparators[0].ToCharArray());
+					string[] partes = mensaje.Split('=');
 
-					if ((resultPaths[0] == "BLOADER") || (resultPaths[0] == "BPANEL"))
+					if ((partes[0] == "BLOADER") || (partes[0] == "BPANEL"))
 					{
-						if (resultPaths[0] == "BPANEL")
+						if (partes[0] == "BPANEL")
 						{
 							// Only a start from the panel may register a new instance in
 							// Start_Load.
 							Start.inicioDesdePanel=true;
 						}
 						// The text after '=' must be an integer, or Convert.ToInt32 throws.
-						Start.instancia = Convert.ToInt32(resultPaths[1]);
-						if (resultPaths[0] == "PANEL")
+						Start.instancia = Convert.ToInt32(partes[1]);
+						if (partes[0] == "PANEL")
 						{
 							Start.inicioDesdePanel=true;
 						}
@@ -525,7 +518,7 @@ namespace WidgetGenerico
 			String miExeName = miNombreExe();
 			if (dato.IndexOf("|") > 0)
 			{
-				String[] separa = dato.ToString().Split('|');
+				String[] separa = dato.Split('|');
 				if (separa[1].StartsWith(miExeName))
 				{
 					switch (separa[0])
@@ -594,14 +587,9 @@ namespace WidgetGenerico
 		/// </summary>
 		private static String miNombreExe()
 		{
-			String nombreExe;
-			string l = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
-			string v = l;
-			String[] arrayDelimitadores = { System.IO.Path.DirectorySeparatorChar.ToString() };
-			String[] stringSeparators = arrayDelimitadores;
-			String[] resultPaths = v.Split(stringSeparators[0].ToCharArray());
-			nombreExe = resultPaths[Convert.ToInt16(resultPaths.GetUpperBound(0))];
-			return (nombreExe);
+			string l = System.Reflection.Assembly.GetExecutingAssembly().Location;
+			String[] resultPaths = l.Split(System.IO.Path.DirectorySeparatorChar);
+			return resultPaths[resultPaths.Length - 1];
 		}
 
         #endregion
@@ -641,12 +629,12 @@ namespace WidgetGenerico
 		// Si el widget no tiene posicion establecida aun... 
 		public static Point PuntoInicialWidget(Bitmap btmFondo)
 		{
-			Point psicionInicio;// componentes de la forma
-			psicionInicio = new Point();
+			Point posicionInicio;
+			posicionInicio = new Point();
 
-			psicionInicio.X = Screen.PrimaryScreen.Bounds.Width / 2 - btmFondo.Width / 2;
-			psicionInicio.Y = Screen.PrimaryScreen.Bounds.Height / 2 - btmFondo.Height / 2;
-			return (psicionInicio);
+			posicionInicio.X = Screen.PrimaryScreen.Bounds.Width / 2 - btmFondo.Width / 2;
+			posicionInicio.Y = Screen.PrimaryScreen.Bounds.Height / 2 - btmFondo.Height / 2;
+			return (posicionInicio);
 		}
 		#endregion
 	}

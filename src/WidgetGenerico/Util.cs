@@ -48,7 +48,7 @@ namespace WidgetGenerico
 		/// </summary>
 		public Bitmap ImagenDeRecursos(String nombreRecurso)
 		{
-			String directorio = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+			String directorio = System.Reflection.Assembly.GetExecutingAssembly().Location;
 			directorio = directorio.Substring(0, directorio.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
 			System.Reflection.Assembly miAssembly;
             miAssembly = System.Reflection.Assembly.LoadFile(directorio + @"Complementos.dll");
@@ -83,8 +83,7 @@ namespace WidgetGenerico
 				imageData.Position = 0;
 				// GDI+ reads from the stream for the whole life of the bitmap, so imageData must
 				// stay open.
-				Bitmap fondo0 = (Bitmap)Bitmap.FromStream(imageData);
-				fondo = fondo0;
+				fondo = (Bitmap)Bitmap.FromStream(imageData);
 			}
 			catch
 			{
