@@ -85,7 +85,7 @@ namespace WidgetRSS
 			get {return LabelLink.Text;}
 			set	
 			{	
-				LabelLink.Text = RecortaTexto.Recorta ((Control)this.LabelLink, value);; 
+				LabelLink.Text = RecortaTexto.Recorta (this.LabelLink, value);
 				_Text = value;
 			}
 		}

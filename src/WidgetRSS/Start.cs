@@ -294,11 +294,11 @@ namespace WidgetRSS
 		private void copyData_DataReceived(object sender, Common.DataReceivedEventArgs e)
 		{
 			Common.DataClass data = (Common.DataClass) e.Data;
-			string cwd = (string) data.CommandLine;			
+			string comando = data.CommandLine;			
 			string nombrewid = miNombreExe();
-			if (cwd.IndexOf("|") > 0)
+			if (comando.IndexOf("|") > 0)
 			{
-				string[] expr = cwd.Split('|');
+				string[] expr = comando.Split('|');
 				if (expr[1].StartsWith(nombrewid))
 				{
 					switch(expr[0])
@@ -359,11 +359,9 @@ namespace WidgetRSS
 		/// </summary>	
 		private static string miNombreExe()
 		{
-			string nombreWidget ; 
-			string path = Assembly.GetExecutingAssembly().Location.ToString();
+			string path = Assembly.GetExecutingAssembly().Location;
             string[] tmpExe = path.Split(System.IO.Path.DirectorySeparatorChar);
-			nombreWidget = tmpExe[tmpExe.Length - 1];
-			return nombreWidget;
+			return tmpExe[tmpExe.Length - 1];
 		}
 
 		private static Point PosicionInicio()
@@ -505,11 +503,9 @@ namespace WidgetRSS
 			//Función privada para conocer el nombre del EXE
 			private string miNombreExe()
 			{
-				string nombreWidget ; 
-				string path = Assembly.GetExecutingAssembly().Location.ToString();
+				string path = Assembly.GetExecutingAssembly().Location;
                 string[] tmpExe = path.Split('\\');
-				nombreWidget = tmpExe[tmpExe.Length - 1];
-				return nombreWidget;
+				return tmpExe[tmpExe.Length - 1];
 			}
 			#endregion
 			#region  AplicacionExiste  

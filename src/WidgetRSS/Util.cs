@@ -36,7 +36,7 @@ namespace WidgetRSS
 		public Bitmap ImagenDeRecursos(string nombreRecurso)
 		{
 			// Asigna y carga la DLL
-			String nombreExe = System.Reflection.Assembly.GetExecutingAssembly().Location.ToString();
+			String nombreExe = System.Reflection.Assembly.GetExecutingAssembly().Location;
 			nombreExe = nombreExe.Substring(0, nombreExe.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);     
 			Assembly assemblyToLoad = Assembly.LoadFile (nombreExe + "\\Complementos.dll") ;
         

@@ -268,27 +268,25 @@ namespace WidgetRSS
         //Metodo auxiliar para cargar el formulario con los datos del feed de MetaClient
         private void WidgetRss_Load()
         {
-            new Util();
-
             //cerrar
             CerrarX1 = 11;
             CerrarX2 = 22;
             CerrarY1 = 66;
             CerrarY2 = 78;
 
-            //Instanciacion del control tipo &quot;CronoExtender&quot;
+            //Instanciacion del control tipo "CronoExtender"
             cronoExtender = new System.Windows.Forms.Timer();
             cronoExtender.Interval = 1000;
             cronoExtender.Tick += cronoExtender_Tick;
 
-            //Instanciacion del control tipo &quot;cronoSistema&quot;
+            //Instanciacion del control tipo "cronoSistema"
             cronoSistema = new System.Windows.Forms.Timer();
             cronoSistema.Interval = Global.IntervaloComprobacion;
             cronoSistema.Tick += cronoSistema_Tick;
 
             cronoSistema.Start();
 
-            //Instanciacion del control tipo &quot;cronoCargando&quot;
+            //Instanciacion del control tipo "cronoCargando"
             cronoCargando = new System.Windows.Forms.Timer();
             cronoCargando.Interval = 50;
             cronoCargando.Tick += cronoCargando_Tick;
@@ -324,7 +322,6 @@ namespace WidgetRSS
         private void CargarConfiguracion()
         {
             components = new Container();
-            new ResourceManager(typeof(Lanzador));
 
             //crear el panel
             panel = new MyPanel();
@@ -334,7 +331,7 @@ namespace WidgetRSS
             panel.AutoScroll = false;
 
             //cargar configuracion
-            string ruta = Assembly.GetExecutingAssembly().Location.ToString();
+            string ruta = Assembly.GetExecutingAssembly().Location;
             ruta = ruta.Substring(0, ruta.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
             //asignar variables
@@ -347,7 +344,7 @@ namespace WidgetRSS
             Global.NombreAplicacion = RM.GetString("NombreExe");
             Global.Descripcion = RM.GetString("Descripcion");
 
-            //Instanciacion del control tipo &quot;CronoAnimacion&quot;
+            //Instanciacion del control tipo "CronoAnimacion"
             CronoAnimacion = new System.Windows.Forms.Timer();
             CronoAnimacion.Tick += CronoAnimacion_Tick;
             CronoAnimacion.Interval = IntervaloAnimacion;
@@ -361,7 +358,6 @@ namespace WidgetRSS
             {
                 Bitmap bmp = new Bitmap(Lienzo.Width + FondoTab.Width, Lienzo.Height);
                 Dibuja nuevo = new Dibuja();
-                new Util();
 
                 if (MostrarTab)
                 {
@@ -918,7 +914,7 @@ namespace WidgetRSS
                         {
                             lnk.LaunchUrl();
                         }
-                    } else if (lnk == (LinkBox)panel.Controls[0])
+                    } else if (lnk == panel.Controls[0])
                     {
                         if (this.PointInControl(Cursor.Position, lnk, panel))
                         {
@@ -1006,7 +1002,7 @@ namespace WidgetRSS
                     }
                     else
                     {
-                        if (lnk == (LinkBox)panel.Controls[0])
+                        if (lnk == panel.Controls[0])
                         {
                             if (this.PointInControl(Cursor.Position, lnk, panel))
                             {
